@@ -159,17 +159,18 @@ public static class Host
         return obstacle;
     }
 
-    static T Add<T>(string name, GameObject parent = null) where T : Component, new()
+    static GameObject Make(string name, GameObject parent)
     {
         var go = new GameObject(name);
         go.transform.parent = parent?.transform;
-        return go.AddComponent<T>();
+        return go;
     }
+
+    static T Add<T>(string name, GameObject parent = null) where T : Component, new() => Make(name, parent).AddComponent<T>();
 
     static GameObject Panel(string name, bool active, GameObject parent = null)
     {
-        var panel = new GameObject(name);
-        panel.transform.parent = parent?.transform;
+        var panel = Make(name, parent);
         panel.SetActive(active);
         panels.Add(panel);
         return panel;
