@@ -11,9 +11,8 @@ public class Player : MonoBehaviour
     {
         // Any trigger contact counts as a death.
         uIManager.PlayerDie();
-        // The coroutine is started before deactivation, because a coroutine on an inactive object
-        // cannot be started.
-        StartCoroutine(PlayDeathEffect());
+        // The coroutine runs on the UI manager, because deactivating this object would stop it.
+        uIManager.StartCoroutine(PlayDeathEffect());
         gameObject.SetActive(false);
     }
     IEnumerator PlayDeathEffect()

@@ -140,7 +140,8 @@ public class UIManager : MonoBehaviour
     {
         if (Advertisement.IsReady("video"))
         {
-            var options = new ShowOptions { resultCallback = HandleShowResult };
+            // The interstitial revives no one, so its result is not handled.
+            var options = new ShowOptions();
             Advertisement.Show("video", options);
         }
     }

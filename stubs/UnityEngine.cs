@@ -358,7 +358,7 @@ namespace UnityEngine.Advertisements
         {
             played.Add(placementId);
             var end = result;
-            Engine.later.Add(() => options.resultCallback(end));
+            Engine.later.Add(() => options.resultCallback?.Invoke(end));
         }
     }
 }

@@ -215,15 +215,16 @@ public class JobTests
     }
 
     [Fact]
-    public void AtTheDeathLimitTheCountResetsAndTheVideoAdRevives()
+    public void AtTheDeathLimitTheCountResetsAndTheVideoAdPlaysButRevivesNoOne()
     {
-        PlayerPrefs.SetInt("playerDeathCount", 4);
+        PlayerPrefs.SetInt("playerDeathCount", 3);
         ToGame();
-        Run("hit");
+        Run("hit", "press revive", "wait 1", "hit");
         Assert.Equal(0, Saved("playerDeathCount"));
-        Assert.Equal(new[] { "video" }, Advertisement.played);
+        Assert.Equal(new[] { "rewardedVideo", "video" }, Advertisement.played);
         Run("wait 1");
-        Assert.True(Host.ui.playerModel.activeSelf);
+        Assert.False(Host.ui.playerModel.activeSelf);
+        Assert.True(Shows("RestartPanel"));
     }
 
     [Fact]
