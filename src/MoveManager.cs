@@ -23,7 +23,7 @@ public class MoveManager : MonoBehaviour
         sensitivity = PlayerPrefs.GetFloat("sensitivity", 50);
         // Sensitivity is kept on a 0–100 scale while the scrollbar runs 0–1, so the stored value
         // is divided by 100; the default of 50 puts the bar at 0.5.
-        scrollbar.value = (float)sensitivity / 100;  
+        scrollbar.value = sensitivity / 100;  
         Sensitivity.text = "" + (int)sensitivity;
     }
 
