@@ -136,7 +136,7 @@ public class UIManager : MonoBehaviour
             Advertisement.Show("rewardedVideo", options);
         }
     }
-    public void _ShowRewardedAds()
+    public void ShowVideoAds()
     {
         if (Advertisement.IsReady("video"))
         {
@@ -203,11 +203,11 @@ public class UIManager : MonoBehaviour
             }
             else if (Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork)
             {
-                _ShowRewardedAds();
+                ShowVideoAds();
             }
             else if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
             {
-                _ShowRewardedAds();
+                ShowVideoAds();
             }
 
             PlayerPrefs.SetInt("playerDeathCount", playerDeathCount);
