@@ -141,8 +141,7 @@ public class UIManager : MonoBehaviour
         if (Advertisement.IsReady("video"))
         {
             // The interstitial revives no one, so its result is not handled.
-            var options = new ShowOptions();
-            Advertisement.Show("video", options);
+            Advertisement.Show("video", new ShowOptions());
         }
     }
     void HandleShowResult(ShowResult result)
